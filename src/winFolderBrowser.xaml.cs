@@ -154,8 +154,7 @@ namespace EldeTor
       {
         GetDrives();
 
-        // Without AllowCreate the context menu is removed; the New folder button is still enabled
-        // on selection.
+        // Without AllowCreate the context menu is removed and the New folder button stays disabled.
         if (!AllowCreate)
         {
           tvDrives.ContextMenu = null;
@@ -282,7 +281,7 @@ namespace EldeTor
         else
         {
           btnOk.IsEnabled = true;
-          btnSubfolder.IsEnabled = true;
+          btnSubfolder.IsEnabled = AllowCreate;
           cmnuCreateFolder.IsEnabled = true;
 
           // Every node stores its DirectoryInfo in Tag, drives included via RootDirectory.
