@@ -244,9 +244,7 @@ namespace EldeTor
           // reported through the catch below.
           foreach (TreeViewItem tviChild in SelectedFolderItem.Items)
           {
-            // Header matching is case-sensitive, so a part cased differently from the folder name
-            // is not followed and the walk stays at the last match.
-            if (Equals(tviChild.Header, Paths[i]))
+            if (string.Equals((string)tviChild.Header, Paths[i], StringComparison.OrdinalIgnoreCase))
             {
               SelectedFolderItem = tviChild;
               DirectoryInfo DirInfo = (DirectoryInfo)tviChild.Tag;
