@@ -220,7 +220,7 @@ namespace EldeTor
 
         // "d:\A\B" splits into "d:", "A", "B"; a trailing backslash leaves an empty last part that
         // matches no header, so the parent stays selected.
-        Paths = InitialFolder.Split('\\');
+        Paths = InitialFolder.Split('\\', '/');
         // Drive headers are DriveInfo names such as "D:\", so the drive part is uppercased and
         // given its backslash back.
         RootFolder = Paths[0].ToUpper() + "\\"; // the paths may contain elements not in uppercase
@@ -237,11 +237,16 @@ namespace EldeTor
           }
         }
 
+        // A path on no listed drive, such as a network share or a relative path, selects nothing,
+        // as a folder that does not exist does.
+        if (SelectedFolderItem == null)
+        {
+          return;
+        }
+
         // expand all the nodes until we reach the end of the path
         for (int i = 1; i <= Paths.Count() - 1; i++)
         {
-          // If no drive header matched, SelectedFolderItem is still null here and the exception is
-          // reported through the catch below.
           foreach (TreeViewItem tviChild in SelectedFolderItem.Items)
           {
             if (string.Equals((string)tviChild.Header, Paths[i], StringComparison.OrdinalIgnoreCase))
