@@ -64,7 +64,6 @@ namespace EldeTor
       {
         dlg = new winFolderBrowser();
         dlg.InitialFolder = InitialFolder;
-        dlg.InitialFolder = InitialFolder;
         dlg.AllowCreate = AllowCreate;
         dlg.Description = Description;
 
