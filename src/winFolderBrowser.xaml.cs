@@ -231,7 +231,6 @@ namespace EldeTor
           if (Equals(tviDrive.Header, RootFolder))
           {
             SelectedFolderItem = tviDrive;
-            DirectoryInfo DirInfo = (DirectoryInfo)tviDrive.Tag;
             tviDrive.IsExpanded = true;
             break;
           }
@@ -252,7 +251,6 @@ namespace EldeTor
             if (string.Equals((string)tviChild.Header, Paths[i], StringComparison.OrdinalIgnoreCase))
             {
               SelectedFolderItem = tviChild;
-              DirectoryInfo DirInfo = (DirectoryInfo)tviChild.Tag;
               tviChild.IsExpanded = true;
               break;
             }
